@@ -1,0 +1,411 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Networking;
+using DG.Tweening;
+using UnityEngine.UI;
+
+/// <summary>
+/// Drives the tool through three states each frame: steering over the dirt, pressing down while
+/// gripped, and pulling out. Input here is the tilt of the device, read through MSP_Input.
+/// </summary>
+public class DemoTest2 : MonoBehaviour
+{
+    public Transform gtrans;
+    public Transform center;
+    public Transform niezi;
+    public Animator niezi_ani;
+    public OnPressBtn pushbtn;
+    public Button resetbtn;
+    public Dirt dirt;
+    public AudioSource SoundPlayer;
+    public GameObject enterani_go;
+    public Text t1, t2, t3;
+
+    bool ondirt = false;
+    // 0 : steering move
+    // 1 : move down to keep the drog on the floor
+    // 2 : drog dropped , waste aways
+    int drogstate = 0;
+    bool pushisdown = false;
+    int dropIndex; // the control point index
+    Vector3 dropStartPos;
+    float dropStartGyroZ;
+    float lastaz;
+    // steering move
+    float m_localmovez;
+    float m_localrotz;
+    Vector3 org_localmove_rot;
+    Vector3 m_localmove_rot;
+    float m_localdrogy;
+    //down fixed
+    float drogstarty;
+    // out 
+    float outstartz;
+    float plus;
+    bool onSound = false;
+    const float lowPassFilterFactor = 0.2f;
+    Gyroscope go;
+    float lastrotz;
+    float drogratetotal;
+    Coroutine ct;
+    void Start()
+    {
+        resetbtn.onClick.AddListener(() => { MSP_Input.OrientationSensors.SetHeading(0); });
+        lastaz = 45;
+        m_localmovez = niezi.localPosition.z;
+        m_localmove_rot = org_localmove_rot = niezi.localPosition;
+        m_localrotz = 0;
+        StartCoroutine("ResetRot");
+        StartCoroutine("EnterAniHide");
+    }
+    void LateUpdate()
+    {
+        UpdateGyro();
+        if (drogstate == 0 && pushbtn.IsDown && ondirt)
+        {
+            EnterDrog();
+        }
+        else if (drogstate == 1 && !pushbtn.IsDown)
+        {
+            ExitDrog();
+        }
+        else if (drogstate == 1 && Vector3.Distance(dropStartPos, niezi.transform.localPosition) > 0.5f)
+        {
+            EnterOut();
+        }
+        if (drogstate == 0)
+        {
+            UpdateMove();
+        }
+        else if (drogstate == 1)
+        {
+            UpdateDrog();
+        }
+        else if (drogstate == 2)
+        {
+            UpdateOut();
+        }
+    }
+    void EnterDrog()
+    {
+        Debug.Log("EnterDrog");
+        drogstate = 1;
+        dropIndex = -1;
+        FindDropIndex();
+        dropStartPos = niezi.localPosition;
+        drogstarty = m_localdrogy = niezi.localPosition.y;
+        // lastaz starts at the grip angle, so GyroDrog moves only once the tilt drops below the
+        // angle the grip began at.
+        lastaz = dropStartGyroZ = gx;
+        // Span of tilt from the grip angle down to the 40 degree floor used by GyroDrog. If the
+        // grip starts at or below 40 this is zero or negative, and the division in GyroDrog has no
+        // usable span.
+        drogratetotal = dropStartGyroZ - 40;
+        // Smoothing is turned off while pressing so the depth follows the tilt at once; ExitDrog
+        // and EnterOut set it back to 0.1.
+        MSP_Input.OrientationSensors.SetSmoothingTime(0);
+        niezi_ani.Play("niezijia", 0, 0);
+    }
+
+    void ExitDrog()
+    {
+        Debug.Log("ExitDrog");
+        MSP_Input.OrientationSensors.SetSmoothingTime(0.1f);
+        if (onSound)
+        {
+            SoundPlayer.Stop();
+            StopCoroutine(ct);
+            onSound = false;
+        }
+        drogstate = 0;
+        // Releasing the button before the pull-out undoes the dirt bending and puts the tool back
+        // where the grip began.
+        dirt.ResetToOrg();
+        niezi.localPosition = dropStartPos;
+        niezi_ani.Play("niezikai", 0, 0);
+    }
+    void EnterOut()
+    {
+        Debug.Log("EnterOut");
+        MSP_Input.OrientationSensors.SetSmoothingTime(0.1f);
+        outstartz = niezi.localPosition.z;
+        PlaySoundOver();
+        drogstate = 2;
+        // From here on the dirt is a child of the tool and follows it out.
+        dirt.transform.SetParent(niezi);
+    }
+    void OnTriggerEnter(Collider other)
+    {
+        // Any trigger without "dirt" in its name clears ondirt, so entering a second collider can
+        // cancel the flag even while still over the dirt.
+        if (other.gameObject.name.Contains("dirt"))
+        {
+            ondirt = true;
+        }
+        else
+        {
+            ondirt = false;
+
+        }
+    }
+    void OnTriggerExit(Collider other)
+    {
+        if (other.gameObject.name.Contains("dirt"))
+        {
+            ondirt = false;
+        }
+    }
+    int FindDropIndex()
+    {
+        return 0;
+    }
+    void UpdateMove()
+    {
+        GyroMove();
+    }
+
+    private void KeyMove()
+    {
+        if (Input.GetKey(KeyCode.W))
+        {
+            niezi.Translate(Vector3.forward * Time.deltaTime * 8);
+        }
+        else if (Input.GetKey(KeyCode.S))
+        {
+            niezi.Translate(Vector3.forward * Time.deltaTime * -8);
+        }
+        if (Input.GetKey(KeyCode.A))
+        {
+            niezi.RotateAround(center.position, Vector3.forward, -100 * Time.deltaTime);
+        }
+        else if (Input.GetKey(KeyCode.D))
+        {
+            niezi.RotateAround(center.position, Vector3.forward, 100 * Time.deltaTime);
+        }
+    }
+    private void GyroMove()
+    {
+        float gxv = gx;
+        if (gxv < 20)
+        {
+            gxv = 20;
+        }
+        else if (gxv > 70)
+        {
+            gxv = 70;
+        }
+        // Tilt 20..70 maps to 0..1 and then to z 3.75..8; for example tilt 45 gives 0.5 and z =
+        // 3.75 + 2.125 = 5.875.
+        float gxp = (gxv - 20) / 50;
+        float range = 4.25f;
+        float z = 3.75f + (gxp * range);
+        lastaz = gxv;
+        niezi.localPosition = new Vector3(niezi.localPosition.x, niezi.localPosition.y, z);
+        float gyv = gy;
+        if (gyv < -60)
+        {
+            gyv = -60;
+        }
+        else if (gyv > 60)
+        {
+            gyv = 60;
+        }
+        // Side tilt -60..60 maps to a turn of 90..-90 degrees about the center, with the sign
+        // flipped; tilt 30 gives -45.
+        float rz = 90 * (-gyv / 60);
+
+        // Always rotates from the start position, so the angle is absolute rather than added on
+        // each frame.
+        Vector3 p = RotatePointAroundPivot(org_localmove_rot, center.localPosition, new Vector3(0, 0, rz));
+        niezi.localPosition = new Vector3(p.x, p.y, niezi.localPosition.z);
+        niezi.rotation = Quaternion.Euler(0, 0, rz);
+    }
+
+    void UpdateDrog()
+    {
+        GyroDrog();
+    }
+    private void KeyDrog()
+    {
+        Vector3 dir = Vector3.zero;
+        int backf = 0;
+        if (Input.GetKey(KeyCode.W))
+        {
+            dir = Vector3.up * Time.deltaTime * 0.5f;
+            backf = 1;
+        }
+        else if (Input.GetKey(KeyCode.S))
+        {
+            dir = Vector3.up * Time.deltaTime * -0.5f;
+            backf = -1;
+        }
+
+        Vector3 s = niezi.position;
+        niezi.Translate(dir);
+        Vector3 of = new Vector3(-1, 0, 1) * (dir.y) * 0.35f;
+        dirt.MoveFFD(dropIndex, of);
+        if (backf != 0)
+        {
+            if (!onSound)
+            {
+                PlaySound();
+            }
+        }
+
+    }
+    void GyroDrog()
+    {
+        // rotate z down
+        float gv = gx;
+        if (gv < 40)
+        {
+            gv = 40;
+        }
+        if (gv > dropStartGyroZ)
+        {
+            gv = dropStartGyroZ;
+        }
+        // Depth only grows: a tilt back up, or one that is no lower than the last, leaves the tool
+        // where it is.
+        if (gv >= lastaz)
+            return;
+        float lastz = lastaz;
+        lastaz = gv;
+        Vector3 lp = niezi.localPosition;
+
+
+        // Fraction of the tilt span covered, scaled to a depth of at most 0.52. With a start of 60
+        // the span is 20, so tilt 50 gives 10 / 20 * 0.52 = 0.26.
+        float plus = (dropStartGyroZ - gv) / drogratetotal * 0.52f;
+        // Moves by the difference from the target height, so the result is drogstarty + plus no
+        // matter how far the tool moved before.
+        Vector3 p = new Vector3(0, plus + drogstarty - niezi.localPosition.y, 0);
+        niezi.Translate(p, Space.World);
+        // The dirt is pushed by a fixed share of the same step, sideways and back, so it bends
+        // along with the tool.
+        Vector3 of = new Vector3(-1, 0, 1) * (p.y) * 0.35f;
+        dirt.MoveFFD(dropIndex, of);
+        if (!onSound)
+        {
+            PlaySound();
+        }
+    }
+
+    void UpdateOut()
+    {
+        GyroOut();
+    }
+    private void KeyOut()
+    {
+        if (Input.GetKey(KeyCode.W))
+        {
+            niezi.Translate(Vector3.forward * Time.deltaTime * 4);
+        }
+        else if (Input.GetKey(KeyCode.S))
+        {
+            niezi.Translate(Vector3.forward * Time.deltaTime * -4);
+        }
+        if (Input.GetKey(KeyCode.A))
+        {
+            niezi.RotateAround(center.position, Vector3.forward, -100 * Time.deltaTime);
+        }
+        else if (Input.GetKey(KeyCode.D))
+        {
+            niezi.RotateAround(center.position, Vector3.forward, 100 * Time.deltaTime);
+        }
+
+    }
+    private void GyroOut()
+    {
+        float gxv = gx;
+        if (gxv < 20)
+        {
+            gxv = 20;
+        }
+        else if (gxv > 40)
+        {
+            gxv = 40;
+        }
+        // Tilt 20..40 maps z from 3.75 up to the z the pull-out began at, so tilting down draws
+        // the tool back toward 3.75.
+        float gxp = (gxv - 20) / 20;
+        float range = outstartz - 3.75f;
+        float z = 3.75f + (gxp * range);
+        niezi.localPosition = new Vector3(niezi.localPosition.x, niezi.localPosition.y, z);
+    }
+    Vector3 VectorFormWorldToLocal(Vector3 worldDirection, Transform localCoord)
+    {
+        float wx = Vector3.Dot(worldDirection, transform.right);
+        float wy = Vector3.Dot(worldDirection, transform.up);
+        float wz = Vector3.Dot(worldDirection, transform.forward);
+        return new Vector3(wx, wy, wz);
+    }
+
+    public void PlaySound()
+    {
+        SoundPlayer.Play();
+        onSound = true;
+        // The step sound plays in 0.7 second pieces; while onSound is set no new piece starts, so
+        // calls made each frame don't stack.
+        ct = StartCoroutine(StopSound());
+    }
+    IEnumerator StopSound()
+    {
+        yield return new WaitForSeconds(0.7f);
+        // Pause rather than Stop, so the next Play goes on from where the clip left off.
+        SoundPlayer.Pause();
+        onSound = false;
+    }
+    public void PlaySoundOver()
+    {
+        AudioClip clip = Resources.Load<AudioClip>("Sounds/2");
+        // The clip set here replaces the step sound, so later Play calls use this clip.
+        SoundPlayer.clip = clip;
+        SoundPlayer.PlayOneShot(clip);
+    }
+
+    public Vector3 RotatePointAroundPivot(Vector3 point, Vector3 pivot, Vector3 euler)
+    {
+        Vector3 dir = point - pivot;
+        dir = Quaternion.Euler(euler) * dir;
+        point = dir + pivot;
+        return point;
+    }
+    Quaternion GyroRotation()
+    {
+        Quaternion q = Input.gyro.attitude;
+        return new Quaternion(q.x, q.y, -q.z, -q.w);
+    }
+    float gx, gy, gz;
+    void UpdateGyro()
+    {
+        gtrans.rotation = MSP_Input.OrientationSensors.GetRotation();
+
+        gx = gtrans.rotation.eulerAngles.x;
+        gy = gtrans.rotation.eulerAngles.y;
+        gz = gtrans.rotation.eulerAngles.z;
+        // eulerAngles gives 0..360; this maps each angle to -180..180 so the clamps below can work
+        // with signed tilt.
+        gx = gx > 180 ? (gx - 360) : gx;
+        gy = gy > 180 ? (gy - 360) : gy;
+        gz = gz > 180 ? (gz - 360) : gz;
+        t1.text = "" + (gx);
+        t2.text = "" + (gy);
+        t3.text = "" + (gz);
+    }
+
+    IEnumerator ResetRot()
+    {
+        yield return new WaitForSeconds(2.3f);
+        // Zeroes the heading once the sensors have had time to settle after start; the reset
+        // button does the same by hand.
+        MSP_Input.OrientationSensors.SetHeading(0);
+    }
+
+    IEnumerator EnterAniHide()
+    {
+        yield return new WaitForSeconds(3);
+        enterani_go.SetActive(false);
+    }
+}
