@@ -194,9 +194,11 @@ public class DemoCtrl2 : MonoBehaviour
 
     void UpdateMove()
     {
+        if(ForceTouchMove)
+        {
+            KeyMove();
+        }else
         { 
-            // Free movement always goes through GyroMove here. ForceTouchMove only chooses the
-            // grip and pull-out handlers.
             GyroMove();
         }
     }

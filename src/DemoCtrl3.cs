@@ -48,7 +48,7 @@ public class DemoCtrl3 : MonoBehaviour
         m_localmovez = niezi.localPosition.z;
         m_localmove_rot = org_localmove_rot = niezi.localPosition;
         m_localrotz = 0;
-        
+        StartCoroutine("ResetRot");
         StartCoroutine("EnterAniHide");
         FingersScript.Instance.AddGesture(rotationGesture);
         rotationGesture.StateUpdated += RotationGestureUpdated;
@@ -80,11 +80,15 @@ public class DemoCtrl3 : MonoBehaviour
         // read gx and gy.
         UpdateGyro();
         UpdateGroyRotCam();
-        // A grip starts only when the push button is held while the tweezers touch the dirt. This
-        // class has no path back from state 1 to 0, so ExitDrog is never reached from here.
+        // A grip starts only when the push button is held while the tweezers touch the dirt;
+        // letting go before the pull-out puts everything back.
         if(drogstate == 0 && pushbtn.IsDown && ondirt)
         {
             EnterDrog();
+        }
+        else if(drogstate == 1 && !pushbtn.IsDown)
+        {
+            ExitDrog();
         }
         else if(drogstate == 1 && Vector3.Distance(dropStartPos, niezi.transform.localPosition) > 0.5f)
         {

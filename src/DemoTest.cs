@@ -412,8 +412,7 @@ public class DemoTest : MonoBehaviour
 
     IEnumerator ResetRot()
     {
-        // The wait reuses this 0.2 constant as seconds before resetting the heading.
-        yield return new WaitForSeconds(lowPassFilterFactor);
+        yield return new WaitForSeconds(2.3f);
         MSP_Input.OrientationSensors.SetHeading(0);
     }
     //陀螺仪数据

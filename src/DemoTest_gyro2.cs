@@ -455,11 +455,10 @@ public class DemoTest_gyro2 : MonoBehaviour
         gx = gtrans.rotation.eulerAngles.x;
         gy = gtrans.rotation.eulerAngles.y;
         gz = gtrans.rotation.eulerAngles.z;
-        // Euler angles come in 0..360; folding them keeps only the size of the tilt, so 350 and 10
-        // both give 10.
-        gx = gx > 180 ? 360 - gx : gx;
-        gy = gy > 180 ? 360 - gy : gy;
-        gz = gz > 180 ? 360 - gz : gz;
+        // Euler angles come in 0..360; values above 180 become negative, so 350 reads as -10.
+        gx = gx > 180 ? gx - 360 : gx;
+        gy = gy > 180 ? gy - 360 : gy;
+        gz = gz > 180 ? gz - 360 : gz;
     }
     #endregion
 }

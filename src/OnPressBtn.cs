@@ -37,11 +37,9 @@ public class OnPressBtn : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
         IsDown = false;
     }
 
-    /// <summary>
-    /// Left empty, so dragging off the button keeps IsDown set until the pointer is released.
-    /// </summary>
     public void OnPointerExit(PointerEventData eventData)
     {
+        IsDown = false;
     }
 
     #endregion Event Listener
