@@ -122,11 +122,11 @@ namespace Player
             var target = go == null ? default : go.GetComponent<T>();
             if (target == null)
             {
-                Console.WriteLine("no " + typeof(T).Name + " named " + name);
+                Console.WriteLine("no " + name + " here that takes this");
             }
             else if (!go.activeInHierarchy)
             {
-                Console.WriteLine(name + " is hidden: it takes no " + typeof(T).Name);
+                Console.WriteLine(name + " is hidden: it takes no press");
             }
             else
             {

@@ -160,6 +160,7 @@ namespace Player
             var go = new GameObject(name);
             go.transform.SetParent(parent);
             go.transform.localPosition = position;
+            go.transform.localRotation = Quaternion.identity;
             return go;
         }
 
