@@ -43,11 +43,6 @@ class Session
         return this;
     }
 
-    public T Main<T>()
-    {
-        return (T)(object)runner.Scene.Main;
-    }
-
     public GameObject this[string name]
     {
         get { return runner.Scene.Find(name); }
