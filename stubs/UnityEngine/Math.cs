@@ -19,11 +19,6 @@ namespace UnityEngine
         {
             return new Vector2(a.x + b.x, a.y + b.y);
         }
-
-        public static Vector2 operator -(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x - b.x, a.y - b.y);
-        }
     }
 
     public struct Vector3
@@ -72,11 +67,6 @@ namespace UnityEngine
         public static Vector3 operator *(Vector3 a, float d)
         {
             return new Vector3(a.x * d, a.y * d, a.z * d);
-        }
-
-        public static Vector3 operator *(float d, Vector3 a)
-        {
-            return a * d;
         }
 
         public static float Dot(Vector3 a, Vector3 b)

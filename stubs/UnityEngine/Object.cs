@@ -128,11 +128,6 @@ namespace UnityEngine
             get { return gameObject.name; }
             set { gameObject.name = value; }
         }
-
-        public T GetComponent<T>()
-        {
-            return gameObject.GetComponent<T>();
-        }
     }
 
     public class MonoBehaviour : Component
