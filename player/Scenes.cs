@@ -9,18 +9,15 @@ using UnityEngine.UI;
 namespace Player
 {
     /// <summary>
-    /// A built scene: its objects, in the order they were made, and the script it is named after.
+    /// A built scene: its objects, in the order they were made, and its main script.
     /// </summary>
     public class Scene
     {
-        public Scene(string name, MonoBehaviour main, List<GameObject> objects)
+        public Scene(MonoBehaviour main, List<GameObject> objects)
         {
-            Name = name;
             Main = main;
             Objects = objects;
         }
-
-        public string Name { get; }
 
         public MonoBehaviour Main { get; }
 
@@ -94,7 +91,7 @@ namespace Player
             {
                 go.transform.position = Screen[go.name];
             }
-            return new Scene(name, main, objects);
+            return new Scene(main, objects);
         }
 
         static MonoBehaviour BuildTweezers(Type type, float start, float dirtZ)
