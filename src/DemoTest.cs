@@ -103,9 +103,8 @@ public class DemoTest : MonoBehaviour
     {
         Debug.Log("EnterOut");
         MSP_Input.OrientationSensors.SetSmoothingTime(0.1f);
-        // Records the height at the moment the pull ends. GyroOut uses it as the length of its
-        // depth range.
-        outstarty = niezi.localPosition.y;
+        // Records the depth at the moment the pull ends. GyroOut draws the tool back from it.
+        outstartz = niezi.localPosition.z;
         PlaySoundOver();
         drogstate = 2;
         dirt.transform.SetParent(niezi);
@@ -332,9 +331,9 @@ public class DemoTest : MonoBehaviour
         }
 
         float rate = (_gx - 20) / (40 - 20);
-        // Pitch from 20 to 40 degrees maps depth from -8 up to outstarty, since -8 + (outstarty +
-        // 8) = outstarty.
-        float len = outstarty + 8;
+        // Pitch from 20 to 40 degrees maps depth from -8 up to outstartz, since -8 + (outstartz +
+        // 8) = outstartz.
+        float len = outstartz + 8;
         float z = (-8 + rate * len);
         niezi.localPosition = new Vector3(niezi.localPosition.x, niezi.localPosition.y, z);
     }
@@ -400,7 +399,7 @@ public class DemoTest : MonoBehaviour
     Vector3 m_localmove_rot;
     float m_localdrogy;
     float drogstarty;
-    float outstarty;
+    float outstartz;
     float plus;
     Gyroscope go;
 

@@ -42,7 +42,7 @@ public class DemoTest_gyro2 : MonoBehaviour
     Vector3 m_localmove_rot;
     float m_localdrogy;        //  浇筑时小车的y坐标
     float drogstarty;          //  浇筑开始的y坐标
-    float outstarty;           //  抹平开始时y坐标
+    float outstartz;           //  抹平开始时z坐标
     float plus;                //  位置纠正，可要可不要,用在放大小车后
     #region  音效
     bool onSound;  //   是否在播放音效
@@ -132,8 +132,8 @@ public class DemoTest_gyro2 : MonoBehaviour
     {
         Debug.Log("EnterOut");
         OrientationSensors.SetSmoothingTime(0.1f);
-        outstarty = niezi.localPosition.y;
-        t1.text= "" + outstarty;
+        outstartz = niezi.localPosition.z;
+        t1.text= "" + outstartz;
         // This also replaces SoundPlayer.clip, so later PlaySound calls play this clip.
         PlaySoundOver();
         drogstate = 2;
@@ -382,9 +382,9 @@ public class DemoTest_gyro2 : MonoBehaviour
         else if (az > 40f)
             az = 40f;
         float normalazc = (az - 20) / 20;
-        // The span runs from -8 up to outstarty, so at 40 degrees z equals outstarty. Example:
-        // outstarty 1 and 30 degrees give z -3.5.
-        float minz = outstarty - -8;
+        // The span runs from -8 up to outstartz, so at 40 degrees z equals outstartz. Example:
+        // outstartz -4 and 30 degrees give z -6.
+        float minz = outstartz - -8;
         float m_localmovez = -8 + normalazc * minz;
         niezi.localPosition = new Vector3(niezi.localPosition.x, niezi.localPosition.y, m_localmovez);
     }

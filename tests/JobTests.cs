@@ -73,6 +73,7 @@ public class JobTests
         s.Type("wait 0.8");
         Assert.Equal(0f, Number(s.Text("t2")), 2);
 
+        float grip = s["niezi"].transform.localPosition.z;
         s.Type("press pushbtn", "wait 0.1", "tilt 45 25 0", "wait 0.1");
         Assert.DoesNotContain("EnterOut", s.Log);
         Assert.Contains("lattice: 18 points moved", s.Log);
@@ -80,6 +81,9 @@ public class JobTests
         s.Type("tilt 40 25 0", "wait 0.1");
         Assert.Contains("EnterOut", s.Log);
         Assert.Same(s["niezi"].transform, s["dirt"].transform.parent);
+        Assert.Equal(grip, s["niezi"].transform.localPosition.z, 2);
+        s.Type("tilt 15 25 0", "wait 1");
+        Assert.Equal(-8f, s["niezi"].transform.localPosition.z, 2);
     }
 
     [Fact]
@@ -114,9 +118,14 @@ public class JobTests
         s.Type("tilt 45 -100 0", "wait 1");
         Assert.Equal(90f, s["niezi"].transform.localEulerAngles.z, 1);
 
-        s.Type("tilt 47 90 0", "wait 1", "press pushbtn", "wait 0.1", "tilt 40 90 0", "wait 0.1");
+        s.Type("tilt 47 90 0", "wait 1");
+        float grip = s["niezi"].transform.localPosition.z;
+        s.Type("press pushbtn", "wait 0.1", "tilt 40 90 0", "wait 0.1");
         Assert.Contains("EnterOut", s.Log);
         Assert.Same(s["niezi"].transform, s["dirt"].transform.parent);
+        Assert.Equal(grip, s["niezi"].transform.localPosition.z, 2);
+        s.Type("tilt 15 90 0", "wait 1");
+        Assert.Equal(-8f, s["niezi"].transform.localPosition.z, 2);
     }
 
     // One step: drag the tool onto its target, long-press, wait out the animation, draw it out.
