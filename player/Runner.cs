@@ -246,7 +246,8 @@ namespace Player
             return s.ToString();
         }
 
-        static Vector3[] Lattice(MegaFFD3x3x3 ffd)
+        // The lattice's control points in its object's local space.
+        public static Vector3[] Lattice(MegaFFD3x3x3 ffd)
         {
             return Enumerable.Range(0, ffd.NumPoints()).Select(i => ffd.transform.InverseTransformPoint(ffd.GetPointWorld(i))).ToArray();
         }

@@ -10,8 +10,7 @@ public class RuleTests
 {
     static Vector3[] LocalLattice(Session s)
     {
-        var ffd = s.Get<MegaFFD3x3x3>("dirt");
-        return Enumerable.Range(0, ffd.NumPoints()).Select(i => ffd.transform.InverseTransformPoint(ffd.GetPointWorld(i))).ToArray();
+        return Player.Runner.Lattice(s.Get<MegaFFD3x3x3>("dirt"));
     }
 
     [Fact]
