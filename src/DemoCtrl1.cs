@@ -107,7 +107,7 @@ public class DemoCtrl1 : MonoBehaviour
 
         drogstate = 1;
         dropIndex = -1;
-        FindDropIndex();
+        dropIndex = FindDropIndex();
 
         dropStartPos = niezi.localPosition;
         drogstarty = m_localdrogy = niezi.localPosition.y;
@@ -156,6 +156,12 @@ public class DemoCtrl1 : MonoBehaviour
         outstartz = niezi.localPosition.z;
 
 
+        if (onSound)
+        {
+            // Cancels the pending StopSound, whose Pause would also cut off the finishing sound.
+            StopCoroutine(ct);
+            onSound = false;
+        }
         PlaySoundOver();
 
         drogstate = 2;
@@ -400,9 +406,9 @@ public class DemoCtrl1 : MonoBehaviour
     Vector3 VectorFormWorldToLocal(Vector3 worldDirection, Transform localCoord)
     {
 
-        float x = Vector3.Dot(worldDirection, transform.right);
-        float y = Vector3.Dot(worldDirection, transform.up);
-        float z = Vector3.Dot(worldDirection, transform.forward);
+        float x = Vector3.Dot(worldDirection, localCoord.right);
+        float y = Vector3.Dot(worldDirection, localCoord.up);
+        float z = Vector3.Dot(worldDirection, localCoord.forward);
 
         return new Vector3(x, y, z);
     }

@@ -104,7 +104,7 @@ public class DemoCtrl2 : MonoBehaviour
 
         drogstate = 1;
         dropIndex = -1;
-        FindDropIndex();
+        dropIndex = FindDropIndex();
 
         dropStartPos = niezi.localPosition;
         drogstarty = m_localdrogy = niezi.localPosition.y;
@@ -153,6 +153,12 @@ public class DemoCtrl2 : MonoBehaviour
         outstartz = niezi.localPosition.z;
 
 
+        if (onSound)
+        {
+            // Cancels the pending StopSound, whose Pause would also cut off the finishing sound.
+            StopCoroutine(ct);
+            onSound = false;
+        }
         PlaySoundOver();
 
         drogstate = 2;
@@ -369,7 +375,7 @@ public class DemoCtrl2 : MonoBehaviour
             Vector3 dir = Vector3.up * (setfac - t);
 
 
-            niezi.Translate(dir, Space.Self);
+            niezi.Translate(dir, Space.World);
 
             Vector3 dir2 = new Vector3(-1, 0, 1) * dir.y * 0.35f;
 
@@ -433,9 +439,9 @@ public class DemoCtrl2 : MonoBehaviour
     Vector3 VectorFormWorldToLocal(Vector3 worldDirection, Transform localCoord)
     {
 
-        float x = Vector3.Dot(worldDirection, transform.right);
-        float y = Vector3.Dot(worldDirection, transform.up);
-        float z = Vector3.Dot(worldDirection, transform.forward);
+        float x = Vector3.Dot(worldDirection, localCoord.right);
+        float y = Vector3.Dot(worldDirection, localCoord.up);
+        float z = Vector3.Dot(worldDirection, localCoord.forward);
 
         return new Vector3(x, y, z);
     }

@@ -118,7 +118,7 @@ public class DemoCtrl3 : MonoBehaviour
         drogstate = 1;
         
         dropIndex = -1;
-        FindDropIndex();
+        dropIndex = FindDropIndex();
         dropStartPos = niezi.localPosition;
         // drogstarty anchors GyroDrog's absolute lift, which is measured from this height.
         drogstarty = m_localdrogy = niezi.localPosition.y;
@@ -157,6 +157,12 @@ public class DemoCtrl3 : MonoBehaviour
         MSP_Input.OrientationSensors.SetSmoothingTime(0.1f);
         // The current depth becomes the upper limit for KeyOut and the far end of GyroOut's range.
         outstartz = niezi.localPosition.z;
+        if(onSound)
+        {
+            // Cancels the pending StopSound, whose Pause would also cut off the finishing sound.
+            StopCoroutine(ct);
+            onSound = false;
+        }
         PlaySoundOver();
         drogstate = 2;
         // Parenting the dirt to the tweezers makes it move with them from now on.
@@ -233,9 +239,9 @@ public class DemoCtrl3 : MonoBehaviour
     {
         // The axes come from this component's own transform, not from localCoord, which is never
         // read.
-        float x = Vector3.Dot(worldDirection, transform.right);
-        float y = Vector3.Dot(worldDirection, transform.up);
-        float z = Vector3.Dot(worldDirection, transform.forward);
+        float x = Vector3.Dot(worldDirection, localCoord.right);
+        float y = Vector3.Dot(worldDirection, localCoord.up);
+        float z = Vector3.Dot(worldDirection, localCoord.forward);
         return new Vector3(x, y, z);
     }
     private void GyroMove()

@@ -76,7 +76,7 @@ public class DemoTest : MonoBehaviour
         Debug.Log("EnterDrog");
         drogstate = 1;
         dropIndex = -1;
-        FindDropIndex();
+        dropIndex = FindDropIndex();
         dropStartPos = niezi.localPosition;
         drogstarty = m_localdrogy = niezi.localPosition.y;
         lastaz = dropStartGyroZ = gx;
@@ -105,6 +105,12 @@ public class DemoTest : MonoBehaviour
         MSP_Input.OrientationSensors.SetSmoothingTime(0.1f);
         // Records the depth at the moment the pull ends. GyroOut draws the tool back from it.
         outstartz = niezi.localPosition.z;
+        if (onSound)
+        {
+            // Cancels the pending StopSound, whose Pause would also cut off the finishing sound.
+            StopCoroutine(ct);
+            onSound = false;
+        }
         PlaySoundOver();
         drogstate = 2;
         dirt.transform.SetParent(niezi);
@@ -370,9 +376,9 @@ public class DemoTest : MonoBehaviour
     /// </summary>
     Vector3 VectorFormWorldToLocal(Vector3 worldDirection, Transform localCoord)
     {
-        float x = Vector3.Dot(worldDirection, transform.right);
-        float y = Vector3.Dot(worldDirection, transform.up);
-        float z = Vector3.Dot(worldDirection, transform.forward);
+        float x = Vector3.Dot(worldDirection, localCoord.right);
+        float y = Vector3.Dot(worldDirection, localCoord.up);
+        float z = Vector3.Dot(worldDirection, localCoord.forward);
         return new Vector3(x, y, z);
     }
 

@@ -93,7 +93,7 @@ public class DemoTest4 : MonoBehaviour
         Debug.Log("EnterDrog");
         drogstate = 1;
         dropIndex = -1;
-        FindDropIndex();
+        dropIndex = FindDropIndex();
         dropStartPos = niezi.localPosition;
         drogstarty = m_localdrogy = niezi.localPosition.y;
         // lastaz starts at the grip angle, so GyroDrog moves only once the tilt drops below the
@@ -128,6 +128,12 @@ public class DemoTest4 : MonoBehaviour
         Debug.Log("EnterOut");
         MSP_Input.OrientationSensors.SetSmoothingTime(0.1f);
         outstartz = niezi.localPosition.z;
+        if (onSound)
+        {
+            // Cancels the pending StopSound, whose Pause would also cut off the finishing sound.
+            StopCoroutine(ct);
+            onSound = false;
+        }
         PlaySoundOver();
         drogstate = 2;
         // From here on the dirt is a child of the tool and follows it out.
@@ -351,9 +357,9 @@ public class DemoTest4 : MonoBehaviour
     }
     Vector3 VectorFormWorldToLocal(Vector3 worldDirection, Transform localCoord)
     {
-        float wx = Vector3.Dot(worldDirection, transform.right);
-        float wy = Vector3.Dot(worldDirection, transform.up);
-        float wz = Vector3.Dot(worldDirection, transform.forward);
+        float wx = Vector3.Dot(worldDirection, localCoord.right);
+        float wy = Vector3.Dot(worldDirection, localCoord.up);
+        float wz = Vector3.Dot(worldDirection, localCoord.forward);
         return new Vector3(wx, wy, wz);
     }
 

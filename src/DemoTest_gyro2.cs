@@ -95,10 +95,9 @@ public class DemoTest_gyro2 : MonoBehaviour
     {
         Debug.Log("EnterDrog");
         drogstate = 1;
-        // -1 makes Dirt sink only its starting row of three lattice points; the +1 and +2 rows in
-        // GyroDrog then become 0 and 1.
+        // FindDropIndex gives row 0, so GyroDrog's +1 and +2 sink rows 1 and 2.
         dropIndex = -1;
-        FindDropIndex();
+        dropIndex = FindDropIndex();
         dropStartPos = niezi.localPosition;
         drogstarty = m_localdrogy = niezi.localPosition.y;
         lastaz = dropStartGyroZ = gx;
@@ -134,6 +133,12 @@ public class DemoTest_gyro2 : MonoBehaviour
         OrientationSensors.SetSmoothingTime(0.1f);
         outstartz = niezi.localPosition.z;
         t1.text= "" + outstartz;
+        if (onSound)
+        {
+            // Cancels the pending StopSound, whose Pause would also cut off the finishing sound.
+            StopCoroutine(ct);
+            onSound = false;
+        }
         // This also replaces SoundPlayer.clip, so later PlaySound calls play this clip.
         PlaySoundOver();
         drogstate = 2;
@@ -397,9 +402,9 @@ public class DemoTest_gyro2 : MonoBehaviour
     /// <returns></returns>
     Vector3 VectorFormWorldToLocal(Vector3 worldDirection, Transform localCoord)
     {
-        float x = Vector3.Dot(worldDirection, this.transform.right);
-        float y = Vector3.Dot(worldDirection, this.transform.up);
-        float z = Vector3.Dot(worldDirection, this.transform.forward);
+        float x = Vector3.Dot(worldDirection, localCoord.right);
+        float y = Vector3.Dot(worldDirection, localCoord.up);
+        float z = Vector3.Dot(worldDirection, localCoord.forward);
         return new Vector3(x, y, z);
     }
 

@@ -76,7 +76,7 @@ public class JobTests
         float grip = s["niezi"].transform.localPosition.z;
         s.Type("press pushbtn", "wait 0.1", "tilt 45 25 0", "wait 0.1");
         Assert.DoesNotContain("EnterOut", s.Log);
-        Assert.Contains("lattice: 18 points moved", s.Log);
+        Assert.Contains("lattice: 27 points moved", s.Log);
 
         s.Type("tilt 40 25 0", "wait 0.1");
         Assert.Contains("EnterOut", s.Log);
@@ -103,6 +103,7 @@ public class JobTests
     public void DemoTest4_TouchDragsReachGripAndDrawOut()
     {
         var s = new Session("DemoTest4").Type("drag 0 50", "wait 0.25", "drag 0 0", "press pushbtn", "drag 0 20", "wait 1.2");
+        Assert.Contains("lattice: 9 points moved", s.Log);
         Assert.Contains("EnterOut", s.Log);
         Assert.Same(s["niezi"].transform, s["dirt"].transform.parent);
 
