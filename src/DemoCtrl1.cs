@@ -106,7 +106,6 @@ public class DemoCtrl1 : MonoBehaviour
 
 
         drogstate = 1;
-        dropIndex = -1;
         dropIndex = FindDropIndex();
 
         dropStartPos = niezi.localPosition;

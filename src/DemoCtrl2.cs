@@ -103,7 +103,6 @@ public class DemoCtrl2 : MonoBehaviour
 
 
         drogstate = 1;
-        dropIndex = -1;
         dropIndex = FindDropIndex();
 
         dropStartPos = niezi.localPosition;

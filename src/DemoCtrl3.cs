@@ -117,7 +117,6 @@ public class DemoCtrl3 : MonoBehaviour
         Debug.Log("EnterDrog");
         drogstate = 1;
         
-        dropIndex = -1;
         dropIndex = FindDropIndex();
         dropStartPos = niezi.localPosition;
         // drogstarty anchors GyroDrog's absolute lift, which is measured from this height.
@@ -237,8 +236,6 @@ public class DemoCtrl3 : MonoBehaviour
     /// <returns></returns>
     Vector3 VectorFormWorldToLocal(Vector3 worldDirection, Transform localCoord)
     {
-        // The axes come from this component's own transform, not from localCoord, which is never
-        // read.
         float x = Vector3.Dot(worldDirection, localCoord.right);
         float y = Vector3.Dot(worldDirection, localCoord.up);
         float z = Vector3.Dot(worldDirection, localCoord.forward);

@@ -90,7 +90,6 @@ public class DemoTest2 : MonoBehaviour
     {
         Debug.Log("EnterDrog");
         drogstate = 1;
-        dropIndex = -1;
         dropIndex = FindDropIndex();
         dropStartPos = niezi.localPosition;
         drogstarty = m_localdrogy = niezi.localPosition.y;

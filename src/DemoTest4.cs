@@ -92,7 +92,6 @@ public class DemoTest4 : MonoBehaviour
     {
         Debug.Log("EnterDrog");
         drogstate = 1;
-        dropIndex = -1;
         dropIndex = FindDropIndex();
         dropStartPos = niezi.localPosition;
         drogstarty = m_localdrogy = niezi.localPosition.y;

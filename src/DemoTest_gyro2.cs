@@ -96,7 +96,6 @@ public class DemoTest_gyro2 : MonoBehaviour
         Debug.Log("EnterDrog");
         drogstate = 1;
         // FindDropIndex gives row 0, so GyroDrog's +1 and +2 sink rows 1 and 2.
-        dropIndex = -1;
         dropIndex = FindDropIndex();
         dropStartPos = niezi.localPosition;
         drogstarty = m_localdrogy = niezi.localPosition.y;
