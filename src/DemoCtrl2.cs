@@ -291,7 +291,7 @@ public class DemoCtrl2 : MonoBehaviour
         niezi.localPosition = new Vector3(rotpos.x, rotpos.y, niezi.localPosition.z);
 
 
-        Quaternion q = Quaternion.Euler(0, 0, zd); ;
+        Quaternion q = Quaternion.Euler(0, 0, zd);
         // World rotation is set directly, so any parent rotation is overridden.
         niezi.rotation = q;
     }

@@ -192,8 +192,7 @@ public class DemoCtrl3 : MonoBehaviour
 
     int FindDropIndex()
     {
-        int ikl = 0;
-        return ikl-0;
+        return 0;
     }
     
     #endregion

@@ -136,8 +136,7 @@ public class DemoTest : MonoBehaviour
 
     int FindDropIndex()
     {
-        int ikl = 0;
-        return ikl - 0;
+        return 0;
     }
     #endregion
 
@@ -235,7 +234,7 @@ public class DemoTest : MonoBehaviour
         var xyz = new Vector3(-1,0,1);
         // Unlike the tilt path, the deformation here is a fixed rate in each direction,
         // independent of how far the tweezers moved.
-        Vector3 lastmove = xyz * Time.deltaTime * (float)dfs * 0.0565f;//垂直方向的 垂直方向
+        Vector3 lastmove = xyz * Time.deltaTime * dfs * 0.0565f;//垂直方向的 垂直方向
         dirt.MoveFFD(dropIndex, lastmove);
         if(drogstate == 1 && Vector3.Distance(dropStartPos, niezi.transform.localPosition) > 0.5f)
         {

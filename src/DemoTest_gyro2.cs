@@ -171,8 +171,7 @@ public class DemoTest_gyro2 : MonoBehaviour
     /// <returns></returns>
     int FindDropIndex()
     {
-        int i = 0;
-        return i;
+        return 0;
     }
     void UpdateMove()    //   漫游时
     {

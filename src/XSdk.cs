@@ -53,8 +53,7 @@ public class XSdk : MonoBehaviour
     /// </summary>
     public void Reg<T>() where T :XSdkPlatformBase
     {
-        T obj = gameObject.AddComponent<T>();
-        platform = obj as XSdkPlatformBase;
+        platform = gameObject.AddComponent<T>();
     }
 
 
