@@ -277,7 +277,7 @@ public class DemoCtrl1 : MonoBehaviour
         if (Input.GetKey(KeyCode.S))
         {
 
-            dir = (Vector3.up) * Time.deltaTime;
+            dir = Vector3.up * Time.deltaTime;
             dir *= 0.5f;
             playsoundif = -1;
         }
@@ -290,7 +290,7 @@ public class DemoCtrl1 : MonoBehaviour
             {
             
 
-                dir = (Vector3.up) * Time.deltaTime;
+                dir = Vector3.up * Time.deltaTime;
                 dir *= 0.5f;
                 playsoundif = -1;
             }

@@ -313,7 +313,7 @@ public class DemoCtrl2 : MonoBehaviour
         if (Input.GetKey(KeyCode.S))
         {
 
-            dir = (Vector3.up) * Time.deltaTime;
+            dir = Vector3.up * Time.deltaTime;
             dir *= 0.5f;
             playsoundif = -1;
         }
@@ -325,7 +325,7 @@ public class DemoCtrl2 : MonoBehaviour
             if (XTouch.TMoveY > 0)
             {
             
-                dir = (Vector3.up) * Time.deltaTime;
+                dir = Vector3.up * Time.deltaTime;
                 dir *= 0.5f;
                 playsoundif = -1;
             }

@@ -406,7 +406,7 @@ public class DemoCtrl3 : MonoBehaviour
         // 30 degrees gives the midpoint.
         float rate = (_gx - 20) / (40 - 20);
         float len = outstartz - 3.75f;
-        float z = (3.75f + rate * len);
+        float z = 3.75f + rate * len;
         niezi.localPosition = new Vector3(niezi.localPosition.x, niezi.localPosition.y, z);
     }
 

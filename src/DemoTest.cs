@@ -338,7 +338,7 @@ public class DemoTest : MonoBehaviour
         // Pitch from 20 to 40 degrees maps depth from -8 up to outstartz, since -8 + (outstartz +
         // 8) = outstartz.
         float len = outstartz + 8;
-        float z = (-8 + rate * len);
+        float z = -8 + rate * len;
         niezi.localPosition = new Vector3(niezi.localPosition.x, niezi.localPosition.y, z);
     }
 

@@ -247,7 +247,7 @@ public class DemoTest2 : MonoBehaviour
 
         Vector3 s = niezi.position;
         niezi.Translate(dir);
-        Vector3 of = new Vector3(-1, 0, 1) * (dir.y) * 0.35f;
+        Vector3 of = new Vector3(-1, 0, 1) * dir.y * 0.35f;
         dirt.MoveFFD(dropIndex, of);
         if (backf != 0)
         {
@@ -288,7 +288,7 @@ public class DemoTest2 : MonoBehaviour
         niezi.Translate(p, Space.World);
         // The dirt is pushed by a fixed share of the same step, sideways and back, so it bends
         // along with the tool.
-        Vector3 of = new Vector3(-1, 0, 1) * (p.y) * 0.35f;
+        Vector3 of = new Vector3(-1, 0, 1) * p.y * 0.35f;
         dirt.MoveFFD(dropIndex, of);
         if (!onSound)
         {
@@ -394,9 +394,9 @@ public class DemoTest2 : MonoBehaviour
         gx = gx > 180 ? (gx - 360) : gx;
         gy = gy > 180 ? (gy - 360) : gy;
         gz = gz > 180 ? (gz - 360) : gz;
-        t1.text = "" + (gx);
-        t2.text = "" + (gy);
-        t3.text = "" + (gz);
+        t1.text = "" + gx;
+        t2.text = "" + gy;
+        t3.text = "" + gz;
     }
 
     IEnumerator ResetRot()

@@ -261,7 +261,7 @@ public class DemoTest4 : MonoBehaviour
         niezi.Translate(dir);
         // The dirt is pushed by a fixed share of the tool's step, so it bends along with it; the
         // press ends in LateUpdate once the tool is more than 0.5 from where the grip began.
-        Vector3 of = new Vector3(-1, 0, 1) * (dir.y) * 0.35f;
+        Vector3 of = new Vector3(-1, 0, 1) * dir.y * 0.35f;
         dirt.MoveFFD(dropIndex, of);
         if (backf != 0)
         {
@@ -299,7 +299,7 @@ public class DemoTest4 : MonoBehaviour
         // Moves by the difference from the target height, so the result is drogstarty + plus.
         Vector3 p = new Vector3(0, plus + drogstarty - niezi.localPosition.y, 0);
         niezi.Translate(p, Space.World);
-        Vector3 of = new Vector3(-1, 0, 1) * (p.y) * 0.35f;
+        Vector3 of = new Vector3(-1, 0, 1) * p.y * 0.35f;
         dirt.MoveFFD(dropIndex, of);
         if (!onSound)
         {
@@ -408,9 +408,9 @@ public class DemoTest4 : MonoBehaviour
         gx = gx > 180 ? (gx - 360) : gx;
         gy = gy > 180 ? (gy - 360) : gy;
         gz = gz > 180 ? (gz - 360) : gz;
-        t1.text = "" + (gx);
-        t2.text = "" + (gy);
-        t3.text = "" + (gz);
+        t1.text = "" + gx;
+        t2.text = "" + gy;
+        t3.text = "" + gz;
     }
 
     IEnumerator ResetRot()

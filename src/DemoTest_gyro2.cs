@@ -215,7 +215,7 @@ public class DemoTest_gyro2 : MonoBehaviour
 
         // Maps 20..70 degrees to 0..1, so z runs from -6 to -2.3. Example: 45 degrees gives 0.5,
         // so z is -4.15.
-        float normalazc = (az - 20) / (50);
+        float normalazc = (az - 20) / 50;
         float max = 3.7f;
         float m_localmovez = -6 + normalazc * max;
 

@@ -30,9 +30,9 @@ public class ggtest : MonoBehaviour
         y = Input.gyro.gravity.y;
         z = Input.gyro.gravity.z;
 
-        tx.text = "" + (x);
-        ty.text = "" + (y);
-        tz.text = "" + (z);
+        tx.text = "" + x;
+        ty.text = "" + y;
+        tz.text = "" + z;
 
 
         // Rotation rate is in radians per second, with drift compensation applied.
@@ -41,8 +41,8 @@ public class ggtest : MonoBehaviour
         y = r.y;
         z = r.z;
 
-        ttx.text = "" + (x);
-        tty.text = "" + (y);
-        ttz.text = "" + (z);
+        ttx.text = "" + x;
+        tty.text = "" + y;
+        ttz.text = "" + z;
     }
 }

@@ -22,7 +22,7 @@ public class viedo_camera : MonoBehaviour
         // Yaw is 20% of device yaw around the base offset oy, and roll is 20% of device roll.
         // Example: gy = -10 gives 164.047 - 2 = 162.047.
         float ny = gy * 0.2f + oy;
-        float nz = (gz) * 0.2f;
+        float nz = gz * 0.2f;
         transform.localEulerAngles = new Vector3(transform.eulerAngles.x, ny, nz);
 
     }
@@ -31,9 +31,9 @@ public class viedo_camera : MonoBehaviour
     {
         gtrans.rotation = MSP_Input.OrientationSensors.GetRotation();
 
-        gx = (gtrans.rotation.eulerAngles.x);
-        gy = (gtrans.rotation.eulerAngles.y);
-        gz = (gtrans.rotation.eulerAngles.z);
+        gx = gtrans.rotation.eulerAngles.x;
+        gy = gtrans.rotation.eulerAngles.y;
+        gz = gtrans.rotation.eulerAngles.z;
         // Maps 0..360 to -180..180, e.g. 350 becomes -10, so small tilts either way stay near
         // zero.
         gx = gx > 180 ? gx - 360 : gx;
