@@ -200,9 +200,9 @@ public class viedo : MonoBehaviour
     IEnumerator LaterEnterOut(float time)
     {
         yield return new WaitForSeconds(time);
-        // Steps 0 and 1 go through the pull-out phase; step 2 skips it and advances straight to
-        // the finish.
-        if (step < 2)
+        // Steps before maxstep go through the pull-out phase; the last step skips it and advances
+        // straight to the finish.
+        if (step < maxstep)
         {
             StepEnterOut();
         }
