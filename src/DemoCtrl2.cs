@@ -28,7 +28,7 @@ public class DemoCtrl2 : MonoBehaviour
 
     int dropIndex;
     Vector3 dropStartPos;
-    float dropStartGyroZ;
+    float dropStartGyroX;
     float lastaz;
 
     private float m_localmovez;
@@ -109,11 +109,11 @@ public class DemoCtrl2 : MonoBehaviour
         drogstarty = m_localdrogy = niezi.localPosition.y;
         // Pitch at grip time becomes the upper bound for GyroDrog, which lifts only as the tilt
         // drops toward 40.
-        dropStartGyroZ = gx;
+        dropStartGyroX = gx;
 
-        lastaz = dropStartGyroZ;
+        lastaz = dropStartGyroX;
         // Tilt span from the grip angle down to 40. For example, a grip at 60 gives 20.
-        drogratetotal = dropStartGyroZ - 40;
+        drogratetotal = dropStartGyroX - 40;
 
         // Smoothing is off while gripping so small tilts take effect at once. ExitDrog and
         // EnterOut restore 0.1.
@@ -353,8 +353,8 @@ public class DemoCtrl2 : MonoBehaviour
         // any earlier frame, so tilting back never lowers the tweezers.
         if(gx < 40)
             gx = 40;
-        if (gx > dropStartGyroZ)
-            gx = dropStartGyroZ;
+        if (gx > dropStartGyroX)
+            gx = dropStartGyroX;
 
         if(gx < lastaz)
         {
@@ -365,7 +365,7 @@ public class DemoCtrl2 : MonoBehaviour
             // The target height grows with tilt progress, from 0 at the grip angle to 0.52 at 40.
             // For example, with a grip at 60 and a pitch of 50, rate is 0.5 and the target is
             // 0.26.
-            float rate = (dropStartGyroZ - gx) / drogratetotal;
+            float rate = (dropStartGyroX - gx) / drogratetotal;
             float setfac = rate * 0.52f;
 
 
@@ -435,7 +435,7 @@ public class DemoCtrl2 : MonoBehaviour
         niezi.localPosition = new Vector3(niezi.localPosition.x, niezi.localPosition.y, newz);
     }
 
-    Vector3 VectorFormWorldToLocal(Vector3 worldDirection, Transform localCoord)
+    Vector3 VectorFromWorldToLocal(Vector3 worldDirection, Transform localCoord)
     {
 
         float x = Vector3.Dot(worldDirection, localCoord.right);

@@ -61,13 +61,13 @@ public class DemoCtrl3 : MonoBehaviour
     bool pushisdown;
     int dropIndex;
     Vector3 dropStartPos;
-    float dropStartGyroZ;
+    float dropStartGyroX;
     float lastaz;
 
     /// <summary>
     /// 更新屏幕自身旋转
     /// </summary>
-    void UpdateGroyRotCam()
+    void UpdateGyroRotCam()
     {
         // Keeps the camera's current pitch and rolls it by the tilt yaw and roll, so the view
         // follows the device's own rotation.
@@ -79,7 +79,7 @@ public class DemoCtrl3 : MonoBehaviour
         // Tilt angles must be refreshed before the state checks and the per-state updates below
         // read gx and gy.
         UpdateGyro();
-        UpdateGroyRotCam();
+        UpdateGyroRotCam();
         // A grip starts only when the push button is held while the tweezers touch the dirt;
         // letting go before the pull-out puts everything back.
         if(drogstate == 0 && pushbtn.IsDown && ondirt)
@@ -123,11 +123,11 @@ public class DemoCtrl3 : MonoBehaviour
         drogstarty = m_localdrogy = niezi.localPosition.y;
         // lastaz starts at the current pitch, so GyroDrog moves only once the device tilts below
         // this angle.
-        lastaz = dropStartGyroZ = gx;
+        lastaz = dropStartGyroX = gx;
         // Tilt span from the grip angle down to the 40-degree floor used by GyroDrog. If the grip
         // starts at or below 40 degrees this is zero or negative and GyroDrog's ratio divides by
         // it.
-        drogratetotal = dropStartGyroZ - 40;
+        drogratetotal = dropStartGyroX - 40;
         // Smoothing is turned off during the pull so the lift follows the tilt without lag.
         // EnterOut and ExitDrog set it back to 0.1.
         MSP_Input.OrientationSensors.SetSmoothingTime(0);
@@ -233,7 +233,7 @@ public class DemoCtrl3 : MonoBehaviour
     /// <param name="worldDirection"></param>
     /// <param name="localCoord"></param>
     /// <returns></returns>
-    Vector3 VectorFormWorldToLocal(Vector3 worldDirection, Transform localCoord)
+    Vector3 VectorFromWorldToLocal(Vector3 worldDirection, Transform localCoord)
     {
         float x = Vector3.Dot(worldDirection, localCoord.right);
         float y = Vector3.Dot(worldDirection, localCoord.up);
@@ -329,9 +329,9 @@ public class DemoCtrl3 : MonoBehaviour
         }
         // The pitch is clamped to the range from 40 up to the grip angle, so the lift fraction
         // stays between 0 and 1.
-        if (_gx > dropStartGyroZ)
+        if (_gx > dropStartGyroX)
         {
-            _gx = dropStartGyroZ;
+            _gx = dropStartGyroX;
         }
         // Movement happens only on a new lowest pitch. Tilting back does nothing, so the pull
         // never reverses.
@@ -345,7 +345,7 @@ public class DemoCtrl3 : MonoBehaviour
         var oldp = niezi.localPosition;
         // The target height is drogstarty + 0.52 × fraction. Subtracting the current y turns it
         // into a step. For example, a grip at 60 degrees tilted to 50 gives 0.26 above the start.
-        float moveval = ((dropStartGyroZ - _gx)/drogratetotal)*0.52f + drogstarty - niezi.localPosition.y;
+        float moveval = ((dropStartGyroX - _gx)/drogratetotal)*0.52f + drogstarty - niezi.localPosition.y;
         Vector3 move_dv = Vector3.up * moveval;
         niezi.Translate(move_dv, Space.World);
         var xyz = new Vector3(-1,0,1);

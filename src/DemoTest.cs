@@ -36,7 +36,7 @@ public class DemoTest : MonoBehaviour
     bool pushisdown;
     int dropIndex;
     Vector3 dropStartPos;
-    float dropStartGyroZ;
+    float dropStartGyroX;
     float lastaz;
 
     void LateUpdate()
@@ -78,8 +78,8 @@ public class DemoTest : MonoBehaviour
         dropIndex = FindDropIndex();
         dropStartPos = niezi.localPosition;
         drogstarty = m_localdrogy = niezi.localPosition.y;
-        lastaz = dropStartGyroZ = gx;
-        drogratetotal = dropStartGyroZ - 40;
+        lastaz = dropStartGyroX = gx;
+        drogratetotal = dropStartGyroX - 40;
         MSP_Input.OrientationSensors.SetSmoothingTime(0);
         niezi_ani.Play("niezijia", 0, 0);
     }
@@ -260,9 +260,9 @@ public class DemoTest : MonoBehaviour
         {
             _gx = 40;
         }
-        if (_gx > dropStartGyroZ)
+        if (_gx > dropStartGyroX)
         {
-            _gx = dropStartGyroZ;
+            _gx = dropStartGyroX;
         }
         // Only a new lowest pitch moves the tweezers, so the pull is one-way.
         if (_gx >= lastaz)
@@ -274,7 +274,7 @@ public class DemoTest : MonoBehaviour
         var oldp = niezi.localPosition;
         // The absolute lift reaches 1.6 above drogstarty when the pitch drops to 40. The 0.09
         // factor below scales the deformation.
-        float moveval = ((dropStartGyroZ - _gx) / drogratetotal) * 1.6f + drogstarty - niezi.localPosition.y;
+        float moveval = ((dropStartGyroX - _gx) / drogratetotal) * 1.6f + drogstarty - niezi.localPosition.y;
         Vector3 move_dv = Vector3.up * moveval;
         niezi.Translate(move_dv, Space.World);
         Vector3 lastmove = new Vector3(-1, 0, 1) * move_dv.y * 0.09f;//垂直方向的 垂直方向
@@ -372,7 +372,7 @@ public class DemoTest : MonoBehaviour
     /// <summary>
     /// 全局方向坐标转换到指定类局部坐标
     /// </summary>
-    Vector3 VectorFormWorldToLocal(Vector3 worldDirection, Transform localCoord)
+    Vector3 VectorFromWorldToLocal(Vector3 worldDirection, Transform localCoord)
     {
         float x = Vector3.Dot(worldDirection, localCoord.right);
         float y = Vector3.Dot(worldDirection, localCoord.up);

@@ -29,7 +29,7 @@ public class DemoTest2 : MonoBehaviour
     bool pushisdown = false;
     int dropIndex; // the control point index
     Vector3 dropStartPos;
-    float dropStartGyroZ;
+    float dropStartGyroX;
     float lastaz;
     // steering move
     float m_localmovez;
@@ -95,11 +95,11 @@ public class DemoTest2 : MonoBehaviour
         drogstarty = m_localdrogy = niezi.localPosition.y;
         // lastaz starts at the grip angle, so GyroDrog moves only once the tilt drops below the
         // angle the grip began at.
-        lastaz = dropStartGyroZ = gx;
+        lastaz = dropStartGyroX = gx;
         // Span of tilt from the grip angle down to the 40 degree floor used by GyroDrog. If the
         // grip starts at or below 40 this is zero or negative, and the division in GyroDrog has no
         // usable span.
-        drogratetotal = dropStartGyroZ - 40;
+        drogratetotal = dropStartGyroX - 40;
         // Smoothing is turned off while pressing so the depth follows the tilt at once; ExitDrog
         // and EnterOut set it back to 0.1.
         MSP_Input.OrientationSensors.SetSmoothingTime(0);
@@ -266,9 +266,9 @@ public class DemoTest2 : MonoBehaviour
         {
             gv = 40;
         }
-        if (gv > dropStartGyroZ)
+        if (gv > dropStartGyroX)
         {
-            gv = dropStartGyroZ;
+            gv = dropStartGyroX;
         }
         // Depth only grows: a tilt back up, or one that is no lower than the last, leaves the tool
         // where it is.
@@ -281,7 +281,7 @@ public class DemoTest2 : MonoBehaviour
 
         // Fraction of the tilt span covered, scaled to a depth of at most 0.52. With a start of 60
         // the span is 20, so tilt 50 gives 10 / 20 * 0.52 = 0.26.
-        float plus = (dropStartGyroZ - gv) / drogratetotal * 0.52f;
+        float plus = (dropStartGyroX - gv) / drogratetotal * 0.52f;
         // Moves by the difference from the target height, so the result is drogstarty + plus no
         // matter how far the tool moved before.
         Vector3 p = new Vector3(0, plus + drogstarty - niezi.localPosition.y, 0);
@@ -338,7 +338,7 @@ public class DemoTest2 : MonoBehaviour
         float z = 3.75f + (gxp * range);
         niezi.localPosition = new Vector3(niezi.localPosition.x, niezi.localPosition.y, z);
     }
-    Vector3 VectorFormWorldToLocal(Vector3 worldDirection, Transform localCoord)
+    Vector3 VectorFromWorldToLocal(Vector3 worldDirection, Transform localCoord)
     {
         float wx = Vector3.Dot(worldDirection, localCoord.right);
         float wy = Vector3.Dot(worldDirection, localCoord.up);

@@ -31,7 +31,7 @@ public class DemoTest4 : MonoBehaviour
     bool pushisdown = false;
     int dropIndex; // the control point index
     Vector3 dropStartPos;
-    float dropStartGyroZ;
+    float dropStartGyroX;
     float lastaz;
     // steering move
     float m_localmovez;
@@ -97,10 +97,10 @@ public class DemoTest4 : MonoBehaviour
         drogstarty = m_localdrogy = niezi.localPosition.y;
         // lastaz starts at the grip angle, so GyroDrog moves only once the tilt drops below the
         // angle the grip began at.
-        lastaz = dropStartGyroZ = gx;
+        lastaz = dropStartGyroX = gx;
         // Span of tilt from the grip angle down to the 40 degree floor used by GyroDrog. A grip at
         // or below 40 leaves no usable span.
-        drogratetotal = dropStartGyroZ - 40;
+        drogratetotal = dropStartGyroX - 40;
         MSP_Input.OrientationSensors.SetSmoothingTime(0);
         niezi_ani.Play("niezijia", 0, 0);
     }
@@ -280,9 +280,9 @@ public class DemoTest4 : MonoBehaviour
         {
             gv = 40;
         }
-        if (gv > dropStartGyroZ)
+        if (gv > dropStartGyroX)
         {
-            gv = dropStartGyroZ;
+            gv = dropStartGyroX;
         }
         // Depth only grows: a tilt back up, or one that is no lower than the last, leaves the tool
         // where it is.
@@ -295,7 +295,7 @@ public class DemoTest4 : MonoBehaviour
 
         // Fraction of the tilt span covered, scaled to a depth of at most 0.52. With a start of
         // 60, tilt 50 gives 10 / 20 * 0.52 = 0.26.
-        float plus = (dropStartGyroZ - gv) / drogratetotal * 0.52f;
+        float plus = (dropStartGyroX - gv) / drogratetotal * 0.52f;
         // Moves by the difference from the target height, so the result is drogstarty + plus.
         Vector3 p = new Vector3(0, plus + drogstarty - niezi.localPosition.y, 0);
         niezi.Translate(p, Space.World);
@@ -354,7 +354,7 @@ public class DemoTest4 : MonoBehaviour
         float z = 3.75f + (gxp * range);
         niezi.localPosition = new Vector3(niezi.localPosition.x, niezi.localPosition.y, z);
     }
-    Vector3 VectorFormWorldToLocal(Vector3 worldDirection, Transform localCoord)
+    Vector3 VectorFromWorldToLocal(Vector3 worldDirection, Transform localCoord)
     {
         float wx = Vector3.Dot(worldDirection, localCoord.right);
         float wy = Vector3.Dot(worldDirection, localCoord.up);

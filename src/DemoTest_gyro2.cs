@@ -29,7 +29,7 @@ public class DemoTest_gyro2 : MonoBehaviour
     #region  浇筑时
     int dropIndex;                  //  当前浇筑点
     Vector3 dropStartPos;           //  小车开始浇筑的坐标
-    float dropStartGyroZ;           //  小车开始浇筑时的陀螺仪角度
+    float dropStartGyroX;           //  小车开始浇筑时的陀螺仪角度
     #endregion
 
     #region  漫游时   
@@ -99,10 +99,10 @@ public class DemoTest_gyro2 : MonoBehaviour
         dropIndex = FindDropIndex();
         dropStartPos = niezi.localPosition;
         drogstarty = m_localdrogy = niezi.localPosition.y;
-        lastaz = dropStartGyroZ = gx;
-        // GyroDrog clamps the angle to 40 through dropStartGyroZ, so this span maps the full
+        lastaz = dropStartGyroX = gx;
+        // GyroDrog clamps the angle to 40 through dropStartGyroX, so this span maps the full
         // tilt-back to 0..1. Example: start 60 gives a span of 20.
-        drogratetotal = dropStartGyroZ - 40f;
+        drogratetotal = dropStartGyroX - 40f;
         // Zero smoothing makes the boom follow the tilt directly while pouring; both exits restore
         // 0.1.
         OrientationSensors.SetSmoothingTime(0f);
@@ -297,7 +297,7 @@ public class DemoTest_gyro2 : MonoBehaviour
         if (az < 40f) { az = 40f; }
         // When the start angle is 40 or less, az always equals it, and the early return below
         // keeps the division by drogratetotal from running.
-        if (az > dropStartGyroZ) { az = dropStartGyroZ; }
+        if (az > dropStartGyroX) { az = dropStartGyroX; }
 
         // Only a further tilt back moves anything, so the boom rises but never comes back down
         // while pouring.
@@ -306,7 +306,7 @@ public class DemoTest_gyro2 : MonoBehaviour
         lastaz = az;
 
         Vector3 thisp = niezi.localPosition;
-        float pnum = (dropStartGyroZ - az) / drogratetotal;
+        float pnum = (dropStartGyroX - az) / drogratetotal;
         t1.text = "" + pnum;
 
         // Example: start 60 and az 50 give pnum 0.5, so the target is 0.8 above the starting
@@ -398,7 +398,7 @@ public class DemoTest_gyro2 : MonoBehaviour
     /// <param name="worldDirection"></param>
     /// <param name="localCoord"></param>
     /// <returns></returns>
-    Vector3 VectorFormWorldToLocal(Vector3 worldDirection, Transform localCoord)
+    Vector3 VectorFromWorldToLocal(Vector3 worldDirection, Transform localCoord)
     {
         float x = Vector3.Dot(worldDirection, localCoord.right);
         float y = Vector3.Dot(worldDirection, localCoord.up);

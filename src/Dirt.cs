@@ -27,24 +27,24 @@ public class Dirt : MonoBehaviour
     /// <param name="localmove"></param>
     public void MoveFFD(int pindex, Vector3 localmove)
     {
-        var neigbours = GetFFDsByPtindex(pindex);
-        for (int i = 0; i < neigbours.Count; i++)
+        var neighbours = GetFFDsByPtindex(pindex);
+        for (int i = 0; i < neighbours.Count; i++)
         {
-            var item = neigbours[i];
+            var item = neighbours[i];
             ffd.MovePoint((int)item.x, (int)item.y, (int)item.z, localmove);
         }
     }
     List<Vector3> GetFFDsByPtindex(int index)
     {
 
-        List<Vector3> neigbours = new List<Vector3>();
+        List<Vector3> neighbours = new List<Vector3>();
         // A negative index moves only the middle x column of layer 0; any other index moves all
         // nine points of layer y = index.
         if (index < 0)    //  起始
         {
-            neigbours.Add(new Vector3(1, 0, 0));
-            neigbours.Add(new Vector3(1, 0, 1));
-            neigbours.Add(new Vector3(1, 0, 2));
+            neighbours.Add(new Vector3(1, 0, 0));
+            neighbours.Add(new Vector3(1, 0, 1));
+            neighbours.Add(new Vector3(1, 0, 2));
         }
         else
         {
@@ -52,11 +52,11 @@ public class Dirt : MonoBehaviour
             {
                 for (int j = 0; j < 3; j++)        //   Z
                 {
-                    neigbours.Add(new Vector3(i, index, j));
+                    neighbours.Add(new Vector3(i, index, j));
                 }
             }
         }
-        return neigbours;
+        return neighbours;
     }
     public void SaveOrg()
     {
