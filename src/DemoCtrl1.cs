@@ -297,8 +297,6 @@ public class DemoCtrl1 : MonoBehaviour
           
         }
 
-        Vector3 pos = niezi.position;
-
         niezi.Translate(dir);
         // The dirt offset is 0.35 of the lift, split as -x and +z. For example, a lift of 0.01
         // gives (-0.0035, 0, 0.0035).
@@ -324,10 +322,8 @@ public class DemoCtrl1 : MonoBehaviour
 
         if(gx < lastaz)
         {
-            float lastf = lastaz;
             lastaz = gx;
 
-            Vector3 pos = niezi.localPosition;
             // The target height grows with tilt progress, from 0 at the grip angle to 0.52 at 40.
             // For example, with a grip at 60 and a pitch of 50, rate is 0.5 and the target is
             // 0.26.

@@ -304,7 +304,6 @@ public class DemoCtrl3 : MonoBehaviour
             move_dv = Vector3.up*Time.deltaTime * XTouch.TMoveY * 0.1f;
             dfs = -1;
         }
-        var oldp = niezi.position;
         niezi.Translate(move_dv);
         var xyz = new Vector3(-1,0,1);
         // The dirt's control point shifts diagonally along (-1,0,1) at 0.35 times the lift.
@@ -340,9 +339,7 @@ public class DemoCtrl3 : MonoBehaviour
             return;
         }
         
-        float oldaz = lastaz;
         lastaz = _gx;
-        var oldp = niezi.localPosition;
         // The target height is drogstarty + 0.52 × fraction. Subtracting the current y turns it
         // into a step. For example, a grip at 60 degrees tilted to 50 gives 0.26 above the start.
         float moveval = ((dropStartGyroX - _gx)/drogratetotal)*0.52f + drogstarty - niezi.localPosition.y;

@@ -229,7 +229,6 @@ public class DemoTest : MonoBehaviour
             move_dv = Vector3.up*Time.deltaTime*-0.5f;
             dfs = -1;
         }
-        var oldp = niezi.position;
         niezi.Translate(move_dv);
         var xyz = new Vector3(-1,0,1);
         // Unlike the tilt path, the deformation here is a fixed rate in each direction,
@@ -269,9 +268,7 @@ public class DemoTest : MonoBehaviour
         {
             return;
         }
-        float oldaz = lastaz;
         lastaz = _gx;
-        var oldp = niezi.localPosition;
         // The absolute lift reaches 1.6 above drogstarty when the pitch drops to 40. The 0.09
         // factor below scales the deformation.
         float moveval = ((dropStartGyroX - _gx) / drogratetotal) * 1.6f + drogstarty - niezi.localPosition.y;

@@ -245,7 +245,6 @@ public class DemoTest2 : MonoBehaviour
             backf = -1;
         }
 
-        Vector3 s = niezi.position;
         niezi.Translate(dir);
         Vector3 of = new Vector3(-1, 0, 1) * dir.y * 0.35f;
         dirt.MoveFFD(dropIndex, of);
@@ -274,9 +273,7 @@ public class DemoTest2 : MonoBehaviour
         // where it is.
         if (gv >= lastaz)
             return;
-        float lastz = lastaz;
         lastaz = gv;
-        Vector3 lp = niezi.localPosition;
 
 
         // Fraction of the tilt span covered, scaled to a depth of at most 0.52. With a start of 60

@@ -257,7 +257,6 @@ public class DemoTest4 : MonoBehaviour
             dir = Vector3.up * Time.deltaTime * 0.5f;
             backf = -1;
         }
-        Vector3 s = niezi.position;
         niezi.Translate(dir);
         // The dirt is pushed by a fixed share of the tool's step, so it bends along with it; the
         // press ends in LateUpdate once the tool is more than 0.5 from where the grip began.
@@ -288,9 +287,7 @@ public class DemoTest4 : MonoBehaviour
         // where it is.
         if (gv >= lastaz)
             return;
-        float lastz = lastaz;
         lastaz = gv;
-        Vector3 lp = niezi.localPosition;
 
 
         // Fraction of the tilt span covered, scaled to a depth of at most 0.52. With a start of

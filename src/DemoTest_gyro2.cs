@@ -219,7 +219,6 @@ public class DemoTest_gyro2 : MonoBehaviour
         float max = 3.7f;
         float m_localmovez = -6 + normalazc * max;
 
-        float ch_getaz = Mathf.Abs(az - lastaz);
         lastaz = az;
         niezi.localPosition = new Vector3(niezi.localPosition.x, niezi.localPosition.y, m_localmovez);
 
@@ -268,7 +267,6 @@ public class DemoTest_gyro2 : MonoBehaviour
             movea = Vector3.up * Time.deltaTime * -0.5f;
             chk = -1;
         }
-        Vector3 lastpos = niezi.position;
         niezi.Translate(movea);
 
         Vector3 ffdmove = new Vector3(-1, 0, 1) * Time.deltaTime * chk * 0.0565f;
@@ -302,10 +300,8 @@ public class DemoTest_gyro2 : MonoBehaviour
         // Only a further tilt back moves anything, so the boom rises but never comes back down
         // while pouring.
         if (az >= lastaz) return;
-        float chk = lastaz;
         lastaz = az;
 
-        Vector3 thisp = niezi.localPosition;
         float pnum = (dropStartGyroX - az) / drogratetotal;
         t1.text = "" + pnum;
 
