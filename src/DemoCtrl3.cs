@@ -289,27 +289,27 @@ public class DemoCtrl3 : MonoBehaviour
 
     private void KeyDrog()
     {
-        int dfs = 0; // 标记 up or down
+        int updown = 0; // 标记 up or down
         Vector3 move_dv = Vector3.zero;
         if (Input.GetKey(KeyCode.S))
         {
             // The S key lifts the tweezers at 0.5 units per second.
             move_dv = Vector3.up*Time.deltaTime*0.5f;
-            dfs = -1;
+            updown = -1;
         }
         // Scrolling up while the button is held lifts the tweezers in proportion to the scroll and
         // replaces the key's value for this frame.
         if(XTouch.TMoveY > 0 && pushbtn.IsDown)
         {
             move_dv = Vector3.up*Time.deltaTime * XTouch.TMoveY * 0.1f;
-            dfs = -1;
+            updown = -1;
         }
         niezi.Translate(move_dv);
         var xyz = new Vector3(-1,0,1);
         // The dirt's control point shifts diagonally along (-1,0,1) at 0.35 times the lift.
         Vector3 lastmove = xyz * move_dv.y * 0.35f; //垂直方向的 垂直方向
         dirt.MoveFFD(dropIndex, lastmove);
-        if (dfs != 0)
+        if (updown != 0)
         {
             if(!onSound)
             {

@@ -217,23 +217,23 @@ public class DemoTest : MonoBehaviour
 
     private void KeyDrog()
     {
-        int dfs = 0; // 标记 up or down
+        int updown = 0; // 标记 up or down
         Vector3 move_dv = Vector3.zero;
         if (Input.GetKey(KeyCode.W))
         {
             move_dv = Vector3.up*Time.deltaTime*0.5f;
-            dfs = 1;
+            updown = 1;
         }
         else if (Input.GetKey(KeyCode.S))
         {
             move_dv = Vector3.up*Time.deltaTime*-0.5f;
-            dfs = -1;
+            updown = -1;
         }
         niezi.Translate(move_dv);
         var xyz = new Vector3(-1,0,1);
         // Unlike the tilt path, the deformation here is a fixed rate in each direction,
         // independent of how far the tweezers moved.
-        Vector3 lastmove = xyz * Time.deltaTime * dfs * 0.0565f;//垂直方向的 垂直方向
+        Vector3 lastmove = xyz * Time.deltaTime * updown * 0.0565f;//垂直方向的 垂直方向
         dirt.MoveFFD(dropIndex, lastmove);
         if(drogstate == 1 && Vector3.Distance(dropStartPos, niezi.transform.localPosition) > 0.5f)
         {
@@ -244,7 +244,7 @@ public class DemoTest : MonoBehaviour
             dirt.MoveFFD(dropIndex+2, lastmove); 
         }
 
-        if (dfs != 0)
+        if (updown != 0)
         {
             if (!onSound)
             {

@@ -233,22 +233,22 @@ public class DemoTest2 : MonoBehaviour
     private void KeyDrog()
     {
         Vector3 dir = Vector3.zero;
-        int backf = 0;
+        int updown = 0;
         if (Input.GetKey(KeyCode.W))
         {
             dir = Vector3.up * Time.deltaTime * 0.5f;
-            backf = 1;
+            updown = 1;
         }
         else if (Input.GetKey(KeyCode.S))
         {
             dir = Vector3.up * Time.deltaTime * -0.5f;
-            backf = -1;
+            updown = -1;
         }
 
         niezi.Translate(dir);
         Vector3 of = new Vector3(-1, 0, 1) * dir.y * 0.35f;
         dirt.MoveFFD(dropIndex, of);
-        if (backf != 0)
+        if (updown != 0)
         {
             if (!onSound)
             {

@@ -244,25 +244,25 @@ public class DemoTest4 : MonoBehaviour
     private void KeyDrog()
     {
         Vector3 dir = Vector3.zero;
-        int backf = 0;
+        int updown = 0;
         if (Input.GetKey(KeyCode.S))
         {
             dir = Vector3.up * Time.deltaTime * 0.5f;
-            backf = -1;
+            updown = -1;
         }
-        // Any upward drag does the same as the S key. Both set backf to -1 and move the tool up by
+        // Any upward drag does the same as the S key. Both set updown to -1 and move the tool up by
         // the same amount, and later checks win.
         if (XTouch.TMoveY > 0)
         {
             dir = Vector3.up * Time.deltaTime * 0.5f;
-            backf = -1;
+            updown = -1;
         }
         niezi.Translate(dir);
         // The dirt is pushed by a fixed share of the tool's step, so it bends along with it; the
         // press ends in LateUpdate once the tool is more than 0.5 from where the grip began.
         Vector3 of = new Vector3(-1, 0, 1) * dir.y * 0.35f;
         dirt.MoveFFD(dropIndex, of);
-        if (backf != 0)
+        if (updown != 0)
         {
             if (!onSound)
             {

@@ -254,22 +254,22 @@ public class DemoTest_gyro2 : MonoBehaviour
     void KeyDrog()
     {
         Vector3 movea = Vector3.zero;
-        int chk = 0;//    值>0 是上升浇筑   <0是下落浇筑   ，且值的大小控制速度
+        int updown = 0;//    值>0 是上升浇筑   <0是下落浇筑   ，且值的大小控制速度
 
         if (Input.GetKey(KeyCode.W))
         {
             movea = Vector3.up * Time.deltaTime * 0.5f;
-            chk = 1;
+            updown = 1;
 
         }
         else if (Input.GetKey(KeyCode.S))
         {
             movea = Vector3.up * Time.deltaTime * -0.5f;
-            chk = -1;
+            updown = -1;
         }
         niezi.Translate(movea);
 
-        Vector3 ffdmove = new Vector3(-1, 0, 1) * Time.deltaTime * chk * 0.0565f;
+        Vector3 ffdmove = new Vector3(-1, 0, 1) * Time.deltaTime * updown * 0.0565f;
         dirt.MoveFFD(dropIndex, ffdmove);    //  小车所在点会下陷
 
         if (drogstate == 1 && Vector3.Distance(dropStartPos, niezi.transform.localPosition) > 0.5f)  //  0.5为小车两个地皮格的距离
@@ -280,7 +280,7 @@ public class DemoTest_gyro2 : MonoBehaviour
         {
             dirt.MoveFFD(dropIndex + 2, ffdmove);
         }
-        if (chk != 0 && !onSound)
+        if (updown != 0 && !onSound)
         {
             PlaySound();
         }
@@ -418,9 +418,9 @@ public class DemoTest_gyro2 : MonoBehaviour
 
     public void PlaySoundOver()
     {
-        AudioClip aic = Resources.Load<AudioClip>("Sounds/2");
-        SoundPlayer.clip = aic;
-        SoundPlayer.PlayOneShot(aic);
+        AudioClip clip = Resources.Load<AudioClip>("Sounds/2");
+        SoundPlayer.clip = clip;
+        SoundPlayer.PlayOneShot(clip);
     }
 
     public Vector3 RotatePointAroundPivot(Vector3 point, Vector3 pivot, Vector3 euler)
