@@ -21,14 +21,9 @@ public class ggtest : MonoBehaviour
 
     void Update()
     {
-        float x = Input.acceleration.x;
-        float y = Input.acceleration.y;
-        float z = Input.acceleration.z;
-
-
-        x = Input.gyro.gravity.x;
-        y = Input.gyro.gravity.y;
-        z = Input.gyro.gravity.z;
+        float x = Input.gyro.gravity.x;
+        float y = Input.gyro.gravity.y;
+        float z = Input.gyro.gravity.z;
 
         tx.text = "" + x;
         ty.text = "" + y;
